@@ -1,0 +1,28 @@
+namespace UI.Authorized.Web.FrmPayAuth
+{
+    public partial class Default
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.ScriptManager ScriptManager1;
+        protected global::System.Web.UI.WebControls.ObjectDataSource ODS_codDepartName;
+        protected global::System.Web.UI.WebControls.Panel pnlSearch;
+        protected global::System.Web.UI.WebControls.TextBox txttsbDecideDate;
+        protected global::System.Web.UI.WebControls.TextBox txttsbApplyWordNum;
+        protected global::System.Web.UI.WebControls.DropDownList ddltsbWorkUnitNo;
+        protected global::System.Web.UI.WebControls.TextBox txttsbWorkUserNo;
+        protected global::System.Web.UI.WebControls.DropDownList ddltsbKind;
+        protected global::System.Web.UI.WebControls.DropDownList ddltsbPlanCode;
+        protected global::System.Web.UI.WebControls.TextBox txttsbTrustSubsidyName;
+        protected global::System.Web.UI.WebControls.TextBox txttsbPayeeName;
+        protected global::System.Web.UI.WebControls.Button btnSearch;
+        protected global::System.Web.UI.WebControls.Button btnSearchClear;
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden hdfMenuID;
+        protected global::System.Web.UI.WebControls.GridView GridView1;
+        protected global::System.Web.UI.WebControls.HiddenField hdfPageIndex;
+        protected global::System.Web.UI.WebControls.HiddenField hdfPageSize;
+        protected global::System.Web.UI.WebControls.HiddenField hdfItemsCount;
+        protected global::System.Web.UI.WebControls.HiddenField hdfSelectedIndex;
+        protected global::System.Web.UI.WebControls.Panel divPagination;
+        protected global::System.Web.UI.WebControls.Button btnPage;
+    }
+}
