@@ -1,0 +1,7 @@
+#!/bin/bash
+# Starts the site on a freshly made database, runs the tests against it, then stops the servers.
+set -e
+cd "$(dirname "$0")/.."
+bash scripts/start.sh --fresh
+trap 'kill $(cat logs/nginx.pid); pkill -f fastcgi-mono-server4.exe' EXIT
+dotnet test tests -nologo

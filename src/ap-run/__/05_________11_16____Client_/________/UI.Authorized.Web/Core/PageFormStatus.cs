@@ -1,0 +1,4 @@
+namespace Core.BaseForm
+{
+    public enum PageFormStatus { Insert, Update, Delete, Display }
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace ShareFunc
+{
+    public static class DataFunc
+    {
+        /// <summary>Puts each TextBox and DropDownList of the panel that has a value under its ID less
+        /// the txt/ddl prefix, then key = value.</summary>
+        public static void SetSearchValue(Dictionary<string, string> dicSearch, Control panel, string key, string value)
+        {
+            foreach (Control control in panel.Controls)
+            {
+                var text = control is TextBox ? ((TextBox)control).Text.Trim() : control is DropDownList ? ((DropDownList)control).SelectedValue : null;
+                if (!string.IsNullOrEmpty(text))
+                    dicSearch[control.ID.Substring(3)] = text;
+            }
+            dicSearch[key] = value;
+        }
+
+        /// <summary>Empties the TextBoxes and selects the first item of each DropDownList.</summary>
+        public static void ClearCtrlsData(ControlCollection controls, int defYear, string unitNo, string mod)
+        {
+            foreach (Control control in controls)
+            {
+                if (control is TextBox)
+                    ((TextBox)control).Text = "";
+                else if (control is DropDownList)
+                    ((DropDownList)control).SelectedIndex = 0;
+            }
+        }
+    }
+}
