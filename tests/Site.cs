@@ -5,9 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
-/// <summary>A page of the running site, posted back as a browser does.</summary>
+// A page of the running site, posted back as a browser does.
 class Site
 {
     static readonly HttpClient Http = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:8080/01_FrmPayAuth/") };
@@ -18,23 +16,21 @@ class Site
         return new Site { Html = Http.GetStringAsync(page).Result };
     }
 
-    /// <summary>Modify.aspx as a row's link on Default.aspx opens it.</summary>
+    // Modify.aspx as a row's link on Default.aspx opens it.
     public static Site Open(string applyNo, string formStatus = "Update")
     {
         var keys = Get("Default.aspx").Post("btnSearch", "ddltsbKind", "").Cells("value=\"(\\{.*?)\"").First(k => k.Contains(applyNo));
-        return Get("Modify.aspx?FormStatus=" + formStatus + "&tsbKind=" + keys.Substring(12, 1) + "&Keys=" + Uri.EscapeDataString(keys));
+        return Get("Modify.aspx?FormStatus=" + formStatus + "&tsbKind=" + keys[12] + "&Keys=" + Uri.EscapeDataString(keys));
     }
 
-    /// <summary>Posts every field of the form as a click on the button, with the name/value changes.</summary>
     public Site Post(string button, params string[] changes)
     {
-        var fields = new Dictionary<string, string>();
+        var fields = new Dictionary<string, string> { [button] = "" };
         foreach (Match input in Regex.Matches(Html, "<input [^>]*>"))
             if (Attr(input.Value, "name") != null && Attr(input.Value, "type") != "submit")
                 fields[Attr(input.Value, "name")] = Attr(input.Value, "value") ?? "";
-        foreach (Match select in Regex.Matches(Html, "<select name=\"(.*?)\""))
-            fields[select.Groups[1].Value] = Selected(select.Groups[1].Value);
-        fields[button] = "";
+        foreach (var select in Cells("<select name=\"(.*?)\""))
+            fields[select] = Selected(select);
         for (int i = 0; i < changes.Length; i += 2)
             fields[changes[i]] = changes[i + 1];
         var response = Http.PostAsync(Attr(Regex.Match(Html, "<form [^>]*>").Value, "action"), new FormUrlEncodedContent(fields)).Result;
@@ -57,7 +53,7 @@ class Site
         return Regex.Match(Html, "id=\"" + id + "\">.*?<option selected=\"selected\" value=\"(.*?)\"", RegexOptions.Singleline).Groups[1].Value;
     }
 
-    /// <summary>What the pattern's group matches, in order: by default the texts of Modify's GridView1.</summary>
+    // What the pattern's group matches: by default the texts of Modify's GridView1.
     public List<string> Cells(string pattern = "<span id=\"GridView1[^>]*>(.*?)</span>")
     {
         return Regex.Matches(Html, pattern).Cast<Match>().Select(m => WebUtility.HtmlDecode(m.Groups[1].Value)).ToList();

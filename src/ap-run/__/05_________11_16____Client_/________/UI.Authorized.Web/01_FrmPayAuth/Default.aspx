@@ -16,11 +16,10 @@
     }
     function closeDlg() { $id('dlg').style.display = 'none'; }
     function closeDlgAndRefresh(msg, btnId) { closeDlg(); alert(msg); $id(btnId).click(); }
-    function goPage(index) { $id('hdfPageIndex').value = index; $id('btnPage').click(); return false; }
     function upCallBack() {
-      var pages = Math.ceil($id('hdfItemsCount').value / $id('hdfPageSize').value), html = '';
-      for (var i = 0; i < pages; i++)
-        html += i == $id('hdfPageIndex').value ? ' ' + (i + 1) : ' <a href="#" onclick="return goPage(' + i + ')">' + (i + 1) + '</a>';
+      var html = '';
+      for (var i = 0; i < $id('hdfItemsCount').value / $id('hdfPageSize').value; i++)
+        html += ' <a href="#" onclick="$id(\'hdfPageIndex\').value = ' + i + '; $id(\'btnPage\').click()">' + (i + 1) + '</a>';
       $id('divPagination').innerHTML = html;
     }
     window.onload = upCallBack;
@@ -53,8 +52,6 @@
         </ItemTemplate></asp:TemplateField>
         <asp:TemplateField HeaderText="決行日期"><ItemTemplate><%# ((DateTime)Eval("tsbDecideDate")).ToRocDate() %></ItemTemplate></asp:TemplateField>
         <asp:BoundField HeaderText="申請文號" DataField="tsbApplyWordNum" />
-        <asp:BoundField HeaderText="單位" DataField="tsbWorkUnitNo" />
-        <asp:BoundField HeaderText="計畫代碼" DataField="tsbPlanCode" />
         <asp:BoundField HeaderText="受託/補助名稱" DataField="tsbTrustSubsidyName" />
         <asp:BoundField HeaderText="受款人" DataField="tsbPayeeName" />
         <asp:BoundField HeaderText="金額" DataField="tsbMoney" />

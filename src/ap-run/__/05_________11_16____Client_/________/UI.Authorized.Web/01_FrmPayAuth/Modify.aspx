@@ -8,13 +8,13 @@
   <script>
     // A click on a receipt's row fills the fields of editDiv.
     window.onload = function () {
-      var grid = document.getElementById('GridView1');
-      if (!grid || !document.getElementById('editDiv')) return;
-      for (var i = 1; i < grid.rows.length; i++)
-        grid.rows[i].onclick = function () {
-          var cells = this.getElementsByTagName('span');
-          ['txttsbReceiveSeq', 'txttsbReceiveDate', 'txttsbReceiveMoney'].forEach(function (id, j) { document.getElementById(id).value = cells[j].innerHTML; });
-        };
+      if (document.getElementById('editDiv'))
+        document.querySelectorAll('#GridView1 tr + tr').forEach(function (row) {
+          row.onclick = function () {
+            var cells = row.getElementsByTagName('span');
+            ['txttsbReceiveSeq', 'txttsbReceiveDate', 'txttsbReceiveMoney'].forEach(function (id, j) { document.getElementById(id).value = cells[j].innerHTML; });
+          };
+        });
     };
   </script>
 </head>
@@ -22,7 +22,6 @@
   <form id="form1" runat="server">
     <asp:FormView ID="FormView1" runat="server"><ItemTemplate>
       決行日期 <asp:TextBox ID="txttsbDecideDate" runat="server" Text='<%# ((DateTime)Eval("tsbDecideDate")).ToRocDate() %>' />
-      申請文號 <asp:TextBox ID="txttsbApplyWordNum" runat="server" Text='<%# Eval("tsbApplyWordNum") %>' />
       受款人 <asp:TextBox ID="txttsbPayeeName" runat="server" Text='<%# Eval("tsbPayeeName") %>' />
       <asp:Label ID="labtsbFeeName" runat="server" /> <asp:TextBox ID="txttsbMoney" runat="server" Text='<%# Eval("tsbMoney") %>' />
     </ItemTemplate></asp:FormView>

@@ -9,21 +9,19 @@ namespace MyLibrary
 {
     public static class DBConver
     {
-        /// <summary>The number, or 0 for what is not a number.</summary>
         public static int ToInt(string value)
         {
             int result;
             return int.TryParse(value, out result) ? result : 0;
         }
 
-        /// <summary>The number, or 0 for what is not a number.</summary>
         public static decimal ToDecimal(string value)
         {
             decimal result;
             return decimal.TryParse(value, out result) ? result : 0;
         }
 
-        /// <summary>An ROC date "yyy/MM/dd" as a DateTime, or null for what is not one.</summary>
+        // An ROC date "yyy/MM/dd", or null.
         public static DateTime? ToDate(string value)
         {
             var parts = (value ?? "").Trim().Split('/');
@@ -34,13 +32,11 @@ namespace MyLibrary
 
     public static class DateTimeExt
     {
-        /// <summary>Whether the text is a valid ROC date "yyy/MM/dd".</summary>
         public static bool IsValidDateTime(string value)
         {
             return DBConver.ToDate(value).HasValue;
         }
 
-        /// <summary>The date as an ROC date "yyy/MM/dd".</summary>
         public static string ToRocDate(this DateTime date)
         {
             return string.Format("{0}/{1:MM}/{1:dd}", date.Year - 1911, date);
@@ -49,11 +45,9 @@ namespace MyLibrary
 
     public static class JavaScriptExt
     {
-        /// <summary>Shows msg in an alert when the current page has loaded.</summary>
         public static void Alert(string msg)
         {
-            var page = (Page)HttpContext.Current.CurrentHandler;
-            page.ClientScript.RegisterStartupScript(typeof(Page), "alert", "alert('" + HttpUtility.JavaScriptStringEncode(msg) + "');", true);
+            ((Page)HttpContext.Current.CurrentHandler).ClientScript.RegisterStartupScript(typeof(Page), "alert", "alert('" + HttpUtility.JavaScriptStringEncode(msg) + "');", true);
         }
     }
 
@@ -64,19 +58,17 @@ namespace MyLibrary
             ((ITextControl)control.FindControl(id)).Text = text;
         }
 
-        /// <summary>Sets ReadOnly on every TextBox below the controls.</summary>
+        // Every TextBox below the controls.
         public static void SetReadOnly(this ControlCollection controls, bool readOnly)
         {
             foreach (Control control in controls)
             {
-                var textBox = control as TextBox;
-                if (textBox != null)
-                    textBox.ReadOnly = readOnly;
+                if (control is TextBox)
+                    ((TextBox)control).ReadOnly = readOnly;
                 control.Controls.SetReadOnly(readOnly);
             }
         }
 
-        /// <summary>The value of the key, or null.</summary>
         public static string GetValue(this Dictionary<string, string> dictionary, string key)
         {
             string value;

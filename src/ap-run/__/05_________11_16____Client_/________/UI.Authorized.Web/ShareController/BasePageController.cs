@@ -15,10 +15,9 @@ namespace ShareController.BaseController
             get { return Request.QueryString.AllKeys.Where(k => k != null).ToDictionary(k => k, k => Request.QueryString[k]); }
         }
 
-        /// <summary>The ROC year now.</summary>
         public int DefYear { get { return DateTime.Now.Year - 1911; } }
 
-        // The signed-in user: a stand-in (Web.config's appSettings) for the sign-in service.
+        // The signed-in user: Web.config's appSettings stand in for the sign-in service.
         public string UserName { get { return ConfigurationManager.AppSettings["UserName"]; } }
         public string UnitNo { get { return ConfigurationManager.AppSettings["UnitNo"]; } }
         public string Mod { get { return ConfigurationManager.AppSettings["Mod"]; } }

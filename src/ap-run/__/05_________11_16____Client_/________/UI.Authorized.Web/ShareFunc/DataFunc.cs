@@ -6,20 +6,18 @@ namespace ShareFunc
 {
     public static class DataFunc
     {
-        /// <summary>Puts each TextBox and DropDownList of the panel that has a value under its ID less
-        /// the txt/ddl prefix, then key = value.</summary>
+        // Each TextBox and DropDownList of the panel that has a value, under its ID less the txt/ddl prefix; then key.
         public static void SetSearchValue(Dictionary<string, string> dicSearch, Control panel, string key, string value)
         {
             foreach (Control control in panel.Controls)
             {
-                var text = control is TextBox ? ((TextBox)control).Text.Trim() : control is DropDownList ? ((DropDownList)control).SelectedValue : null;
-                if (!string.IsNullOrEmpty(text))
+                var text = control is TextBox ? ((TextBox)control).Text.Trim() : control is DropDownList ? ((DropDownList)control).SelectedValue : "";
+                if (text != "")
                     dicSearch[control.ID.Substring(3)] = text;
             }
             dicSearch[key] = value;
         }
 
-        /// <summary>Empties the TextBoxes and selects the first item of each DropDownList.</summary>
         public static void ClearCtrlsData(ControlCollection controls, int defYear, string unitNo, string mod)
         {
             foreach (Control control in controls)
