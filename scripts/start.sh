@@ -1,24 +1,21 @@
 #!/bin/bash
-# Installs what the site needs, starts PostgreSQL (loading db/schema.sql into a new database; --fresh makes it
-# anew), builds, and starts fastcgi-mono-server4 behind nginx on 127.0.0.1:8080, logging to logs/.
+# Installs, builds and starts the site on 127.0.0.1:8080 (--fresh: a new database).
 set -e
 cd "$(dirname "$0")/.."
 WEB=$PWD/src/ap-run/__/05_________11_16____Client_/________/UI.Authorized.Web
 mkdir -p logs
 kill $(cat logs/nginx.pid 2>/dev/null) 2>/dev/null || true
 pkill -f fastcgi-mono-server4.exe && sleep 2 || true
-missing=$(for p in mono-devel mono-fastcgi-server4 nginx-light postgresql; do dpkg -s $p >/dev/null 2>&1 || echo $p; done)
-if [ -n "$missing" ]; then
+PACKAGES="mono-devel mono-fastcgi-server4 nginx-light postgresql"
+if ! dpkg -s $PACKAGES >/dev/null 2>&1; then
   apt-get update -qq
-  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $missing >logs/apt.log
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $PACKAGES >logs/apt.log
 fi
 service postgresql start >/dev/null
+su postgres -c "psql -qc \"create role frmpayauth login password 'frmpayauth'\"" 2>/dev/null || true
 [ "$1" = --fresh ] && su postgres -c "dropdb --if-exists frmpayauth"
-if ! su postgres -c "psql -lqt" | grep -q "^ frmpayauth "; then
-  su postgres -c "psql -qc \"create role frmpayauth login password 'frmpayauth'\"" 2>/dev/null || true
-  su postgres -c "createdb -O frmpayauth frmpayauth"
+su postgres -c "createdb -O frmpayauth frmpayauth" 2>/dev/null &&
   PGPASSWORD=frmpayauth psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -U frmpayauth frmpayauth -f db/schema.sql
-fi
 dotnet build "$WEB" -nologo -v q
 setsid fastcgi-mono-server4 /applications=/:$WEB /socket=tcp:127.0.0.1:9000 >logs/fastcgi.log 2>&1 </dev/null &
 cat >logs/nginx.conf <<CONF

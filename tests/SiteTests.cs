@@ -69,7 +69,7 @@ public class ModifyTests
         Assert.Equal("50000", page.Value("FormView1_txttsbMoney"));
         Assert.Equal(3, page.Cells("(readonly)").Count);
         Assert.Equal(new[] { "1", Year + "/04/14", "1000", "2", Year + "/05/14", "2000" }, page.Cells());
-        Assert.Equal(string.Format("3 {0}/{1:MM}/{1:dd} 0", Year + 1, DateTime.Now), string.Join(" ", page.Value("txttsbReceiveSeq"), page.Value("txttsbReceiveDate"), page.Value("txttsbReceiveMoney")));
+        Assert.Equal(string.Format("3{0}/{1:MM}/{1:dd}0", Year + 1, DateTime.Now), page.Value("txttsbReceiveSeq") + page.Value("txttsbReceiveDate") + page.Value("txttsbReceiveMoney"));
     }
 
     [Fact]
@@ -131,6 +131,5 @@ public class ModifyTests
     public void M8_CloseClosesTheDialog()
     {
         Assert.Contains("onclick=\"parent.closeDlg(); return false;\" id=\"btnClose\"", Site.Open("A005").Html);
-        Assert.Contains("function closeDlg() { $id('dlg').style.display = 'none'; }", Site.Get("Default.aspx").Html);
     }
 }

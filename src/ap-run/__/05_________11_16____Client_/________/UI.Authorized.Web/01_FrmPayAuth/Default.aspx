@@ -1,6 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Default.aspx.cs" Inherits="UI.Authorized.Web.FrmPayAuth.Default" %>
 <%@ Import Namespace="MyLibrary" %>
-<%@ Import Namespace="Newtonsoft.Json" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
@@ -48,7 +47,7 @@
           <a href="#" onclick="return openDlg('Update', this)">繳回</a>
           <a href="#" onclick="return openDlg('Delete', this)">刪除</a>
           <a href="#" onclick="return openDlg('Display', this)">檢視</a>
-          <input type="hidden" value="<%# HttpUtility.HtmlAttributeEncode(JsonConvert.SerializeObject(Container.DataItem)) %>" />
+          <input type="hidden" value="<%# HttpUtility.HtmlAttributeEncode(Newtonsoft.Json.JsonConvert.SerializeObject(Container.DataItem)) %>" />
         </ItemTemplate></asp:TemplateField>
         <asp:TemplateField HeaderText="決行日期"><ItemTemplate><%# ((DateTime)Eval("tsbDecideDate")).ToRocDate() %></ItemTemplate></asp:TemplateField>
         <asp:BoundField HeaderText="申請文號" DataField="tsbApplyWordNum" />
@@ -63,7 +62,7 @@
     <asp:HiddenField ID="hdfSelectedIndex" runat="server" />
     <asp:Panel ID="divPagination" runat="server" />
     <asp:Button ID="btnPage" runat="server" OnClick="btnPage_Click" style="display: none" />
-    <div id="dlg" style="display: none; position: fixed; top: 5%; left: 10%; width: 80%; height: 85%; background: #fff">
+    <div id="dlg" style="display: none; position: fixed; inset: 5%; background: #fff">
       <iframe id="dlgFrame" style="width: 100%; height: 100%"></iframe>
     </div>
   </form>

@@ -6,7 +6,7 @@
   <meta charset="utf-8" />
   <title>繳回</title>
   <script>
-    // A click on a receipt's row fills the fields of editDiv.
+    // A click on a row fills editDiv.
     window.onload = function () {
       if (document.getElementById('editDiv'))
         document.querySelectorAll('#GridView1 tr + tr').forEach(function (row) {

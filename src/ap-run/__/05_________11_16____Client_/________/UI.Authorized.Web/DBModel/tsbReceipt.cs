@@ -2,7 +2,7 @@ using System;
 
 namespace DBModel
 {
-    /// <summary>A refund receipt (table tsbReceipt) of a payment, under the payment's 9 keys.</summary>
+    // A refund receipt of a payment.
     [Serializable]
     public class tsbReceipt
     {

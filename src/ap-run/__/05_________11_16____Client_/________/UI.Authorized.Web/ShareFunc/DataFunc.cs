@@ -6,7 +6,7 @@ namespace ShareFunc
 {
     public static class DataFunc
     {
-        // Each TextBox and DropDownList of the panel that has a value, under its ID less the txt/ddl prefix; then key.
+        // The panel's values under their IDs less txt/ddl; then key.
         public static void SetSearchValue(Dictionary<string, string> dicSearch, Control panel, string key, string value)
         {
             foreach (Control control in panel.Controls)

@@ -68,7 +68,7 @@ namespace ShareTable.DAO
             return Load(new { tsbYear, tsbApplyNo, tsbApplySeq, tsbDecideNo, tsbDecideSeq, tsbPrePayYear, tsbPrePayNo, tsbPayYear, tsbPayNo, tsbReceiveSeq }).FirstOrDefault();
         }
 
-        // The receipts of a payment, or the one of tsbReceiveSeq when it is not 0.
+        // A payment's receipts: all of them for tsbReceiveSeq 0.
         List<tsbReceipt> Load(object param)
         {
             var list = conn.Query<tsbReceipt>("select * from tsbReceipt where " + KeyWhere + " and @tsbReceiveSeq in (0, tsbReceiveSeq) order by tsbReceiveSeq", param).ToList();
