@@ -18,7 +18,7 @@
     function upCallBack() {
       var html = '';
       for (var i = 0; i < $id('hdfItemsCount').value / $id('hdfPageSize').value; i++)
-        html += ' <a href="#" onclick="$id(\'hdfPageIndex\').value = ' + i + '; $id(\'btnPage\').click()">' + (i + 1) + '</a>';
+        html += ' <a href="javascript:$id(\'hdfPageIndex\').value = ' + i + '; $id(\'btnPage\').click()">' + (i + 1) + '</a>';
       $id('divPagination').innerHTML = html;
     }
     window.onload = upCallBack;

@@ -6,7 +6,6 @@
   <meta charset="utf-8" />
   <title>繳回</title>
   <script>
-    // A click on a row fills editDiv.
     window.onload = function () {
       if (document.getElementById('editDiv'))
         document.querySelectorAll('#GridView1 tr + tr').forEach(function (row) {

@@ -31,9 +31,11 @@ namespace ShareController.BaseController
             }
         }
 
+        // Not for the abort of Response.End, which Mono's page goes on rendering after.
         public void ShowErrorMsg(string action, Exception ex)
         {
-            JavaScriptExt.Alert(action + "失敗：" + ex.Message);
+            if (!(ex is System.Threading.ThreadAbortException))
+                JavaScriptExt.Alert(action + "失敗：" + ex.Message);
         }
     }
 }

@@ -6,7 +6,6 @@ namespace ShareFunc
 {
     public static class DataFunc
     {
-        // The panel's values under their IDs less txt/ddl; then key.
         public static void SetSearchValue(Dictionary<string, string> dicSearch, Control panel, string key, string value)
         {
             foreach (Control control in panel.Controls)

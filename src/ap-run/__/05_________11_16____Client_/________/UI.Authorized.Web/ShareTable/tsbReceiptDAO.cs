@@ -42,7 +42,7 @@ namespace ShareTable.DAO
             {
                 if (item.Key == "tsbDecideDate")
                     where += " and tsbDecideDate<=@tsbDecideDate";
-                else if (item.Key == "tsbApplyWordNum" || item.Key == "tsbTrustSubsidyName" || item.Key == "tsbPayeeName")
+                else if (new[] { "tsbApplyWordNum", "tsbTrustSubsidyName", "tsbPayeeName" }.Contains(item.Key))
                     where += " and " + item.Key + " like '%'||@" + item.Key + "||'%'";
                 else
                     where += " and " + item.Key + "=@" + item.Key;
