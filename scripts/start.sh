@@ -4,7 +4,7 @@ set -e
 cd "$(dirname "$0")/.."
 WEB=$PWD/src/ap-run/__/05_________11_16____Client_/________/UI.Authorized.Web
 mkdir -p logs
-kill $(cat logs/nginx.pid 2>/dev/null) 2>/dev/null || true
+pkill -f logs/nginx.conf || true
 pkill -f fastcgi-mono-server4.exe && sleep 2 || true
 PACKAGES="mono-devel mono-fastcgi-server4 nginx-light postgresql"
 if ! dpkg -s $PACKAGES >/dev/null 2>&1; then

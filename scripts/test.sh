@@ -3,5 +3,5 @@
 set -e
 cd "$(dirname "$0")/.."
 bash scripts/start.sh --fresh
-trap 'kill $(cat logs/nginx.pid); pkill -f fastcgi-mono-server4.exe' EXIT
+trap 'pkill -f logs/nginx.conf; pkill -f fastcgi-mono-server4.exe' EXIT
 dotnet test tests -nologo
