@@ -42,6 +42,10 @@ public class RuleTests
             Assert.Equal(20, money());
             dao.Save();
             Assert.Equal(0, money());
+            dao.Add(receipt);
+            dao.Add(receipt);
+            Assert.ThrowsAny<Exception>(dao.Save);
+            Assert.Equal(0, money());
         }
     }
 }

@@ -53,7 +53,6 @@ class Site
         return Regex.Match(Html, "id=\"" + id + "\">.*?<option selected=\"selected\" value=\"(.*?)\"", RegexOptions.Singleline).Groups[1].Value;
     }
 
-    // The pattern's matches; by default Modify's grid.
     public List<string> Cells(string pattern = "<span id=\"GridView1[^>]*>(.*?)</span>")
     {
         return Regex.Matches(Html, pattern).Cast<Match>().Select(m => WebUtility.HtmlDecode(m.Groups[1].Value)).ToList();

@@ -3,7 +3,7 @@
 <!DOCTYPE html>
 <html>
 <head runat="server">
-  <meta charset="utf-8" />
+  <meta charset="utf-8">
   <title>繳回作業</title>
   <script>
     function $id(id) { return document.getElementById(id); }
@@ -59,7 +59,6 @@
     <asp:HiddenField ID="hdfPageIndex" runat="server" />
     <asp:HiddenField ID="hdfPageSize" runat="server" />
     <asp:HiddenField ID="hdfItemsCount" runat="server" />
-    <asp:HiddenField ID="hdfSelectedIndex" runat="server" />
     <asp:Panel ID="divPagination" runat="server" />
     <asp:Button ID="btnPage" runat="server" OnClick="btnPage_Click" style="display: none" />
     <div id="dlg" style="display: none; position: fixed; inset: 5%; background: #fff">

@@ -3,7 +3,7 @@
 <!DOCTYPE html>
 <html>
 <head runat="server">
-  <meta charset="utf-8" />
+  <meta charset="utf-8">
   <title>繳回</title>
   <script>
     window.onload = function () {
@@ -28,7 +28,6 @@
       序號 <asp:TextBox ID="txttsbReceiveSeq" runat="server" />
       繳回日期 <asp:TextBox ID="txttsbReceiveDate" runat="server" />
       繳回金額 <asp:TextBox ID="txttsbReceiveMoney" runat="server" />
-      <asp:TextBox ID="txttsbDecideSeq" runat="server" Visible="false" />
       <asp:Button ID="btnAddDtl" runat="server" Text="新增" OnClick="btnAddDtl_Click" />
       <asp:Button ID="btnModifyDtl" runat="server" Text="修改" OnClick="btnModifyDtl_Click" />
       <asp:Button ID="btnDeleteDtl" runat="server" Text="移除" OnClick="btnDeleteDtl_Click" />
@@ -40,12 +39,9 @@
         <asp:TemplateField HeaderText="繳回金額"><ItemTemplate><asp:Label ID="lbltsbReceiveMoney" runat="server" Text='<%# Eval("tsbReceiveMoney") %>' /></ItemTemplate></asp:TemplateField>
       </Columns>
     </asp:GridView>
-    <asp:Panel ID="divPagination" runat="server" />
-    <asp:Panel ID="Panel1" runat="server">
-      <asp:Button ID="btnDelete" runat="server" Text="刪除" OnClick="btnDel_Click" />
-      <asp:Button ID="btnSave" runat="server" Text="儲存" OnClick="btnSave_Click" />
-      <asp:Button ID="btnClose" runat="server" Text="關閉" OnClientClick="parent.closeDlg(); return false;" />
-    </asp:Panel>
+    <asp:Button ID="btnDelete" runat="server" Text="刪除" OnClick="btnDel_Click" />
+    <asp:Button ID="btnSave" runat="server" Text="儲存" OnClick="btnSave_Click" />
+    <asp:Button ID="btnClose" runat="server" Text="關閉" OnClientClick="parent.closeDlg(); return false;" />
   </form>
 </body>
 </html>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
+using System.Transactions;
 using Dapper;
 using DBModel;
 using MyLibrary;
@@ -90,9 +91,13 @@ namespace ShareTable.DAO
         public void Save()
         {
             var where = " where tsbReceiveSeq=@tsbReceiveSeq and " + KeyWhere;
-            conn.Execute("delete from tsbReceipt" + where, deleted);
-            conn.Execute("update tsbReceipt set tsbReceiveDate=@tsbReceiveDate, tsbReceiveMoney=@tsbReceiveMoney, tsbModifyDTime=@tsbModifyDTime, tsbModifyUser=@tsbModifyUser" + where, loaded.Except(deleted));
-            conn.Execute("insert into tsbReceipt values (@" + Keys.Replace(",", ",@") + ",@tsbReceiveSeq,@tsbReceiveDate,@tsbReceiveMoney,@tsbCreateDTime,@tsbCreateUser,@tsbModifyDTime,@tsbModifyUser)", added);
+            using (var tx = Transaction.Current == null ? conn.BeginTransaction() : null)
+            {
+                conn.Execute("delete from tsbReceipt" + where, deleted);
+                conn.Execute("update tsbReceipt set tsbReceiveDate=@tsbReceiveDate, tsbReceiveMoney=@tsbReceiveMoney, tsbModifyDTime=@tsbModifyDTime, tsbModifyUser=@tsbModifyUser" + where, loaded.Except(deleted));
+                conn.Execute("insert into tsbReceipt values (@" + Keys.Replace(",", ",@") + ",@tsbReceiveSeq,@tsbReceiveDate,@tsbReceiveMoney,@tsbCreateDTime,@tsbCreateUser,@tsbModifyDTime,@tsbModifyUser)", added);
+                tx?.Commit();
+            }
             loaded.AddRange(added);
             loaded.RemoveAll(deleted.Contains);
             added.Clear();
