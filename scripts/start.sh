@@ -2,7 +2,7 @@
 # Installs, builds and starts the site on 127.0.0.1:8080 (--fresh: a new database).
 set -e
 cd "$(dirname "$0")/.."
-WEB=$PWD/src/ap-run/__/05_________11_16____Client_/________/UI.Authorized.Web
+WEB=$PWD/src/UI.Authorized.Web
 mkdir -p logs
 pkill -f logs/nginx.conf || true
 pkill -f fastcgi-mono-server4.exe && sleep 2 || true
