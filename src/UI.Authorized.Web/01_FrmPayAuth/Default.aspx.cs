@@ -60,10 +60,9 @@ namespace UI.Authorized.Web.FrmPayAuth
             int pageIndex = DBConver.ToInt(hdfPageIndex.Value);
             int pageSize = DBConver.ToInt(hdfPageSize.Value);
             int scount = 0;
-            using (tsbReceiptDAO day = new tsbReceiptDAO())
+            using (tsbReceiptDAO dao = new tsbReceiptDAO())
             {
-                var q = day.get_List(dicSearch, pageIndex, pageSize, out scount);
-                GridView1.DataSource = q;
+                GridView1.DataSource = dao.get_List(dicSearch, pageIndex, pageSize, out scount);
                 GridView1.DataBind();
             }
             hdfItemsCount.Value = scount.ToString();

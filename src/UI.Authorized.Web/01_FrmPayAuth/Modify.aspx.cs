@@ -31,8 +31,8 @@ namespace UI.Authorized.Web.FrmPayAuth
                 {
                     QueryString.TryGetValue("Keys", out keys);
                     QueryString.TryGetValue("tsbKind", out tsbKind);
-                    var entity = Newtonsoft.Json.JsonConvert.DeserializeObject<DBModel.tsbReceipt>(keys);
-                    var q = dao.get_Data(entity.tsbYear, entity.tsbApplyNo, entity.tsbApplySeq, entity.tsbDecideNo, (int)entity.tsbDecideSeq, entity.tsbPrePayYear, entity.tsbPrePayNo, entity.tsbPayYear, entity.tsbPayNo, tsbKind);
+                    var entity = JsonConvert.DeserializeObject<tsbReceipt>(keys);
+                    var q = dao.get_Data(entity.tsbYear, entity.tsbApplyNo, entity.tsbApplySeq, entity.tsbDecideNo, entity.tsbDecideSeq, entity.tsbPrePayYear, entity.tsbPrePayNo, entity.tsbPayYear, entity.tsbPayNo, tsbKind);
                     FormView1.DataSource = new List<tsbReceiptDAO.tsbReceiptView> { q };
                     FormView1.DataBind();
                     if (tsbKind == "2")
@@ -41,8 +41,8 @@ namespace UI.Authorized.Web.FrmPayAuth
                     }
                     else
                         FormView1.SetControlValue("labtsbFeeName", "預撥餘額");
-                    var iList = dao.getList(entity.tsbYear, entity.tsbApplyNo, entity.tsbApplySeq, entity.tsbDecideNo, (int)entity.tsbDecideSeq, entity.tsbPrePayYear, entity.tsbPrePayNo, entity.tsbPayYear, entity.tsbPayNo).ToList();
-                    GridView1.DataSource = iList.AsEnumerable();
+                    var iList = dao.getList(entity.tsbYear, entity.tsbApplyNo, entity.tsbApplySeq, entity.tsbDecideNo, entity.tsbDecideSeq, entity.tsbPrePayYear, entity.tsbPrePayNo, entity.tsbPayYear, entity.tsbPayNo).ToList();
+                    GridView1.DataSource = iList;
                     GridView1.DataBind();
                     this.ViewState["tsbViewData"] = q;
                     this.ViewState["tsbViewList"] = iList;
@@ -53,8 +53,7 @@ namespace UI.Authorized.Web.FrmPayAuth
                     txttsbReceiveDate.Text = DateTime.Now.Date.ToRocDate();
                     txttsbReceiveMoney.Text = "0";
                 }
-                List<int> ilist = new List<int>();
-                this.ViewState["tmpDeleteList"] = ilist;
+                this.ViewState["tmpDeleteList"] = new List<int>();
             }
 
             SetControlsStatus();
@@ -100,7 +99,7 @@ namespace UI.Authorized.Web.FrmPayAuth
                         return;
                     }
                     decimal sumMoney = 0;
-                    foreach (var temp in (List<DBModel.tsbReceipt>)this.ViewState["tsbViewList"])
+                    foreach (var temp in (List<tsbReceipt>)this.ViewState["tsbViewList"])
                         sumMoney += temp.tsbReceiveMoney.Value;
                     int feeMoney = DBConver.ToInt((FormView1.FindControl("txttsbMoney") as TextBox).Text);
                     if (sumMoney > feeMoney)
@@ -113,7 +112,7 @@ namespace UI.Authorized.Web.FrmPayAuth
                     var ilist = (List<int>)this.ViewState["tmpDeleteList"];
                     foreach (int temp in ilist)
                     {
-                        var delEntity = dao.getData(V.tsbYear, V.tsbApplyNo, V.tsbApplySeq, V.tsbDecideNo, (int)V.tsbDecideSeq, V.tsbPrePayYear, V.tsbPrePayNo, V.tsbPayYear, V.tsbPayNo, temp);
+                        var delEntity = dao.getData(V.tsbYear, V.tsbApplyNo, V.tsbApplySeq, V.tsbDecideNo, V.tsbDecideSeq, V.tsbPrePayYear, V.tsbPrePayNo, V.tsbPayYear, V.tsbPayNo, temp);
                         dao.Del(delEntity);
                     }
                     dao.Save();
@@ -123,7 +122,7 @@ namespace UI.Authorized.Web.FrmPayAuth
                         Label lbltsbReceiveSeq = (Label)gvr.FindControl("lbltsbReceiveSeq");
                         Label lbltsbReceiveMoney = (Label)gvr.FindControl("lbltsbReceiveMoney");
                         Label lbltsbReceiveDate = (Label)gvr.FindControl("lbltsbReceiveDate");
-                        var entity = dao.getData(V.tsbYear, V.tsbApplyNo, V.tsbApplySeq, V.tsbDecideNo, (int)V.tsbDecideSeq, V.tsbPrePayYear, V.tsbPrePayNo, V.tsbPayYear, V.tsbPayNo, Convert.ToInt32(lbltsbReceiveSeq.Text));
+                        var entity = dao.getData(V.tsbYear, V.tsbApplyNo, V.tsbApplySeq, V.tsbDecideNo, V.tsbDecideSeq, V.tsbPrePayYear, V.tsbPrePayNo, V.tsbPayYear, V.tsbPayNo, Convert.ToInt32(lbltsbReceiveSeq.Text));
                         if (entity == null)
                         {
                             entity = new tsbReceipt();
@@ -154,11 +153,10 @@ namespace UI.Authorized.Web.FrmPayAuth
 
                     ts.Complete();
 
-                    string sB = @"
+                    Response.Write(@"
 <script>
 parent.closeDlgAndRefresh('儲存成功', 'btnPage');
-</script>";
-                    Response.Write(sB);
+</script>");
                     Response.End();
                 }
                 catch (Exception ex)
@@ -177,18 +175,17 @@ parent.closeDlgAndRefresh('儲存成功', 'btnPage');
                     using (var dao = new tsbReceiptDAO())
                     {
                         var V = (tsbReceiptDAO.tsbReceiptView)this.ViewState["tsbViewData"];
-                        var delEntitys = dao.getList(V.tsbYear, V.tsbApplyNo, V.tsbApplySeq, V.tsbDecideNo, (int)V.tsbDecideSeq, V.tsbPrePayYear, V.tsbPrePayNo, V.tsbPayYear, V.tsbPayNo);
+                        var delEntitys = dao.getList(V.tsbYear, V.tsbApplyNo, V.tsbApplySeq, V.tsbDecideNo, V.tsbDecideSeq, V.tsbPrePayYear, V.tsbPrePayNo, V.tsbPayYear, V.tsbPayNo);
                         foreach (var delEntity in delEntitys)
                             dao.Del(delEntity);
                         dao.Save();
                     }
                     ts.Complete();
 
-                    string sB = @"
+                    Response.Write(@"
 <script>
 parent.closeDlgAndRefresh('刪除成功', 'btnPage');
-</script>";
-                    Response.Write(sB);
+</script>");
                     Response.End();
                 }
                 catch (Exception ex)
@@ -211,14 +208,14 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
             else
             {
                 int seq = 1;
-                List<DBModel.tsbReceipt> tsbReceiptList = (List<DBModel.tsbReceipt>)this.ViewState["tsbViewList"];
+                List<tsbReceipt> tsbReceiptList = (List<tsbReceipt>)this.ViewState["tsbViewList"];
                 if (tsbReceiptList.FirstOrDefault() != null)
                 {
                     seq = tsbReceiptList.Max(x => x.tsbReceiveSeq) + 1;
                 }
                 else
                 {
-                    tsbReceiptList = new List<DBModel.tsbReceipt>();
+                    tsbReceiptList = new List<tsbReceipt>();
                 }
                 var V = (tsbReceiptDAO.tsbReceiptView)this.ViewState["tsbViewData"];
                 var entity = new tsbReceipt();
@@ -236,7 +233,7 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
                 entity.tsbReceiveDate = DBConver.ToDate(txttsbReceiveDate.Text);
                 tsbReceiptList.Add(entity);
                 this.ViewState["tsbViewList"] = tsbReceiptList;
-                GridView1.DataSource = tsbReceiptList.AsEnumerable();
+                GridView1.DataSource = tsbReceiptList;
                 GridView1.DataBind();
             }
         }
@@ -252,8 +249,8 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
                 JavaScriptExt.Alert("請輸入正確的日期！");
             }
             else
-                {
-                var list = (List<DBModel.tsbReceipt>)this.ViewState["tsbViewList"];
+            {
+                var list = (List<tsbReceipt>)this.ViewState["tsbViewList"];
                 if (list != null && list.Count > 0)
                 {
                     var selItem = list.Where(x => x.tsbReceiveSeq == DBConver.ToInt(txttsbReceiveSeq.Text.Trim())).FirstOrDefault();
@@ -266,7 +263,7 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
                     selItem.tsbReceiveMoney = DBConver.ToDecimal(txttsbReceiveMoney.Text);
                     selItem.tsbReceiveDate = DBConver.ToDate(txttsbReceiveDate.Text);
                     this.ViewState["tsbViewList"] = list;
-                    GridView1.DataSource = list.AsEnumerable();
+                    GridView1.DataSource = list;
                     GridView1.DataBind();
                 }
                 else
@@ -276,7 +273,7 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
 
         protected void btnDeleteDtl_Click(object sender, EventArgs e)
         {
-            var list = (List<DBModel.tsbReceipt>)this.ViewState["tsbViewList"];
+            var list = (List<tsbReceipt>)this.ViewState["tsbViewList"];
             if (list != null && list.Count > 0)
             {
                 var selItem = list.Where(x => x.tsbReceiveSeq == DBConver.ToInt(txttsbReceiveSeq.Text.Trim())).FirstOrDefault();
@@ -286,12 +283,12 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
                     return;
                 }
                 List<int> ilist = (List<int>)this.ViewState["tmpDeleteList"];
-                ilist.Add((int)selItem.tsbReceiveSeq);
+                ilist.Add(selItem.tsbReceiveSeq);
                 this.ViewState["tmpDeleteList"] = ilist;
 
                 list.Remove(selItem);
                 this.ViewState["tsbViewList"] = list;
-                GridView1.DataSource = list.AsEnumerable();
+                GridView1.DataSource = list;
                 GridView1.DataBind();
             }
         }
